@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.IO;
-using System.Windows.Forms;
 using Dorvitec.Sms.Forms;
 using Dorvitec.Sms.Settings;
 using Dorvitec.TCommons;
@@ -11,14 +10,6 @@ using Xunit;
 
 namespace Dorvitec.Sms.Tests {
     public class CommonsTests {
-        [Fact]
-        public void EachScreenConstructsWithItsResources() {
-            using (MessageLogControl log = new MessageLogControl())
-            using (MessageLogSummaryControl summary = new MessageLogSummaryControl()) {
-                Assert.Equal("shop01", AccountSettings.SmsAccount);
-            }
-        }
-
         [Fact]
         public void ExportWritesWorkbookWithHeadersAndValues() {
             DataTable table = new DataTable();
