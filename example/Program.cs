@@ -1,13 +1,15 @@
 // The start: does the ERP shell's part and no more. It opens the stand-in of the ERP database
-// named in App.config (made from src/schema.sql when the file does not exist yet), creates the
-// module whose GUID is given (default: the SMS log), hands it the application and shows it in a
-// window.
+// named in App.config (made from src/schema.sql, with the SMS gateway stand-in registered under
+// SmsProviderID, when the file does not exist yet), creates the module whose GUID is given
+// (default: the SMS log), hands it the application and shows it in a window.
 using System;
 using System.Configuration;
+using System.Data;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Dorvitec.Sms.Forms;
+using Dorvitec.Sms.Settings;
 using Dorvitec.Sms.Stubs;
 using Dorvitec.TIDataAccess;
 using Dorvitec.TInterface;
@@ -42,7 +44,13 @@ namespace Dorvitec.Sms.Example {
             SqliteDataAccess da = new SqliteDataAccess(fileName);
             if (fresh) {
                 DataAccessStruct.CommandStruct cs = new DataAccessStruct.CommandStruct();
-                cs.CommandText = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "schema.sql"));
+                cs.CommandText = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "schema.sql"))
+                    + "INSERT INTO SmsProvider (ProviderID,ClassName) VALUES (@ProviderID,@ClassName);";
+                cs.Parameters = new IDataParameter[2];
+                cs.Parameters[0] = da.AddParameter("@ProviderID", DataAccessStruct.DataType.VarChar);
+                cs.Parameters[0].Value = AccountSettings.SmsProviderID;
+                cs.Parameters[1] = da.AddParameter("@ClassName", DataAccessStruct.DataType.VarChar);
+                cs.Parameters[1].Value = typeof(SmsGateway).FullName + ", " + typeof(SmsGateway).Assembly.GetName().Name;
                 da.ExecuteNonQuery(cs);
             }
             return da;

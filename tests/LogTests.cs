@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Dorvitec.Sms.Forms;
+using Dorvitec.Sms.Stubs;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
 using Xunit;
@@ -21,10 +22,10 @@ namespace Dorvitec.Sms.Tests {
             Insert("CustomerVip", "V003", "C01");
             Insert("DictSmsType", "生日");
             Insert("DictSmsType", "促销");
-            Log("1", "V001", "王芳", "生日", "张三", "2026-12-01 08:00:00", new string('短', 69), true, "shop01");
-            Log("2", "V002", "李明", "促销", "李四", "2026-12-02 23:59:00", new string('短', 70), false, "shop01");
-            Log("3", "V001", "王芳", null, "张三", "2026-12-03 00:00:00", "你好", null, "shop01");
-            Log("4", "V003", "赵六", "", "张三", "2026-11-30 23:59:59", "你好", true, "shop01");
+            Log("1", "V001", "王芳", "生日", "张三", "2026-12-01 08:00:00", new string('短', 69), true, account);
+            Log("2", "V002", "李明", "促销", "李四", "2026-12-02 23:59:00", new string('短', 70), false, account);
+            Log("3", "V001", "王芳", null, "张三", "2026-12-03 00:00:00", "你好", null, account);
+            Log("4", "V003", "赵六", "", "张三", "2026-11-30 23:59:59", "你好", true, account);
             Log("5", "V001", "王芳", "生日", "张三", "2026-12-02 10:00:00", "你好", true, "shop02");
             screen = Open<MessageLogControl>();
         }
@@ -122,6 +123,35 @@ namespace Dorvitec.Sms.Tests {
                 Assert.Equal(2, sheet.LastRowNum);
             }
             File.Delete(file);
+        }
+
+        [Fact]
+        public void ResendSendsTickedRowsAndLogsEachAttempt() {
+            Log("", "V002", "李明", "促销", "李四", "2026-12-04 09:00:00", "你好", false, account);
+            Click(screen, "btnQuery");
+            Assert.Empty(messages);
+            DataTable grid = Grid(screen, "dataGridView1");
+            grid.Select("Tel='13800000003'")[0]["Checked"] = 0;
+            Click(screen, "btnResend", "Yes", "OK");
+            Assert.Equal(new[] { "是否要对选中的记录进行重新发送短信?", "短信发送完毕!" }, messages);
+            Assert.Equal("1380000000:失败:手机号码错误:1380000000,13800000002:成功:发送成功,13800000003::",
+                string.Join(",", grid.Select("", "Tel").Select(r => r["Tel"] + ":" + r["ResendSucceed"] + ":" + r["ResendStatus"])));
+            DataTable log = da.ExecuteQueryDataTable("SELECT Tel,Operator,[Account],SmsType,Succeed,[Status] FROM Sms_Log ORDER BY OccurTime");
+            Assert.Equal(8, log.Rows.Count);
+            Assert.Equal(new object[] { "13800000002", "张三", account, "促销", true, "发送成功" }, log.Rows[6].ItemArray);
+            Assert.Equal(new object[] { "1380000000", "张三", account, "促销", false, "手机号码错误:1380000000" }, log.Rows[7].ItemArray);
+            Assert.Equal(49.95m, new SmsGateway(account, "").GetUserInfo().RemainFee);
+        }
+
+        [Fact]
+        public void ResendWithNothingTickedSendsNothing() {
+            Click(screen, "btnQuery");
+            foreach (DataRow row in Grid(screen, "dataGridView1").Rows) {
+                row["Checked"] = 0;
+            }
+            Click(screen, "btnResend", "Yes", "OK");
+            Assert.Empty(messages);
+            Assert.Equal(5, da.ExecuteQueryDataTable("SELECT Tel FROM Sms_Log").Rows.Count);
         }
     }
 }

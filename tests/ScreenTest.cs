@@ -14,10 +14,12 @@ using Xunit;
 
 namespace Dorvitec.Sms.Tests {
     /// <summary>
-    /// A screen as the example joins it: a new stand-in database, the module in a shown form. The
-    /// modal dialogs that a click opens are answered in turn by a timer, and their texts kept.
+    /// A screen as the example joins it: a new stand-in database, the SMS gateway stand-in at its
+    /// opening balance, the module in a shown form. The modal dialogs that a click opens are
+    /// answered in turn by a timer, and their texts kept.
     /// </summary>
     public abstract class ScreenTest : IDisposable {
+        protected const string account = "shop01";
         protected readonly IDataAccess da;
         protected readonly List<string> messages = new List<string>();
         private readonly string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".db");
@@ -26,6 +28,7 @@ namespace Dorvitec.Sms.Tests {
         private readonly Queue<string> answers = new Queue<string>();
 
         protected ScreenTest() {
+            File.Delete(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SmsGateway-" + account + ".txt"));
             da = Program.OpenDatabase(file);
             timer.Interval = 100;
             timer.Tick += AnswerDialog;
