@@ -28,7 +28,7 @@ namespace Dorvitec.TCommons {
 
         public void Export(string fileName) {
             HSSFWorkbook workbook = new HSSFWorkbook();
-            ISheet sheet = workbook.CreateSheet(string.IsNullOrEmpty(DataSource.TableName) ? "Sheet1" : DataSource.TableName);
+            ISheet sheet = workbook.CreateSheet();
             IRow header = sheet.CreateRow(0);
             for (int c = 0; c < DataSource.Columns.Count; c++) {
                 header.CreateCell(c).SetCellValue(DataSource.Columns[c].ColumnName);
