@@ -62,7 +62,7 @@ namespace Dorvitec.Sms.Stubs {
         /// '%'+@x+'%', ISNULL, LEN, NVARCHAR(MAX) and DATEDIFF(DAY,a,b) (whole days from a to b)
         /// in SQLite's words.
         /// </summary>
-        public static string ToSqlite(string sql) {
+        private static string ToSqlite(string sql) {
             sql = sql.Replace("'%'+", "'%'||").Replace("+'%'", "||'%'")
                 .Replace("ISNULL(", "IFNULL(").Replace("NVARCHAR(MAX)", "TEXT");
             sql = Regex.Replace(sql, @"\bLEN\(", "LENGTH(");
