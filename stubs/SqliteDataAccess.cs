@@ -1,6 +1,7 @@
 // Stand-in for the ERP's SQL Server data access, which can't be had here: an IDataAccess over a
 // SQLite file through Mono.Data.Sqlite. It runs the module's T-SQL as it is, rewriting only the
-// T-SQL forms that those statements use and SQLite lacks.
+// T-SQL forms that those statements use and SQLite lacks, and gives a column cast to BIT as a
+// Boolean, as SQL Server does.
 using System;
 using System.Data;
 using System.Text.RegularExpressions;
@@ -31,6 +32,10 @@ namespace Dorvitec.Sms.Stubs {
         public DataTable ExecuteQueryDataTable(DataAccessStruct.CommandStruct command) {
             return Run(command, sqlCommand => {
                 DataTable table = new DataTable();
+                // SQL Server gives a column cast to BIT as a Boolean; SQLite would give Int64.
+                foreach (Match bit in Regex.Matches(command.CommandText, @"CAST\([^)]* AS BIT\) (\w+)", RegexOptions.IgnoreCase)) {
+                    table.Columns.Add(bit.Groups[1].Value, typeof(bool));
+                }
                 new SqliteDataAdapter(sqlCommand).Fill(table);
                 return table;
             });

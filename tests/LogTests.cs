@@ -130,8 +130,9 @@ namespace Dorvitec.Sms.Tests {
             Log("", "V002", "李明", "促销", "李四", "2026-12-04 09:00:00", "你好", false, account);
             Click(screen, "btnQuery");
             Assert.Empty(messages);
+            Assert.IsType<DataGridViewCheckBoxColumn>(Field<DataGridView>(screen, "dataGridView1").Columns["Checked"]);
             DataTable grid = Grid(screen, "dataGridView1");
-            grid.Select("Tel='13800000003'")[0]["Checked"] = 0;
+            grid.Select("Tel='13800000003'")[0]["Checked"] = false;
             Click(screen, "btnResend", "Yes", "OK");
             Assert.Equal(new[] { "是否要对选中的记录进行重新发送短信?", "短信发送完毕!" }, messages);
             Assert.Equal("1380000000:失败:手机号码错误:1380000000,13800000002:成功:发送成功,13800000003::",
@@ -147,7 +148,7 @@ namespace Dorvitec.Sms.Tests {
         public void ResendWithNothingTickedSendsNothing() {
             Click(screen, "btnQuery");
             foreach (DataRow row in Grid(screen, "dataGridView1").Rows) {
-                row["Checked"] = 0;
+                row["Checked"] = false;
             }
             Click(screen, "btnResend", "Yes", "OK");
             Assert.Empty(messages);
