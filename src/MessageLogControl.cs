@@ -529,11 +529,10 @@ namespace Dorvitec.Sms.Forms {
                 // untick some. ResendSucceed and ResendStatus are empty placeholders that
                 // SendMessage fills in.
                 sb.AppendLine("SELECT CAST(1 AS BIT) Checked,a.Vip,a.VipName,ct.Customer_ID CustomerId,ct.Abbrev CustomerName,a.SmsType,a.Tel,a.Operator,a.OccurTime,a.MsgContent, a.Customer_ID SendCustID, sendcust.Abbrev SendCustAbbrev ,CASE WHEN a.Succeed=1 THEN '成功' ELSE '失败' END Succeed,a.[Status],CAST('' AS VARCHAR(50)) ResendSucceed,CAST('' AS VARCHAR(50)) ResendStatus");
-                // Billed parts count as one part per started 70 characters, plus one: 70 chars
-                // gives 2, 69 gives 1, 140 gives 3. An exact multiple of 70 is counted one part
-                // higher than its length needs. NVARCHAR cast makes LEN count characters rather
+                // Billed parts count as one part per started 70 characters: 70 chars gives 1,
+                // 71 gives 2, 140 gives 2. NVARCHAR cast makes LEN count characters rather
                 // than bytes.
-                sb.AppendLine(",LEN(CAST(a.MsgContent AS NVARCHAR(MAX)))/70+1 FactCount");
+                sb.AppendLine(",(LEN(CAST(a.MsgContent AS NVARCHAR(MAX)))-1)/70+1 FactCount");
                 sb.AppendLine("FROM Sms_Log a");
                 sb.AppendLine("LEFT JOIN CustomerVip v ON a.Vip=v.Vip");
                 sb.AppendLine("LEFT JOIN Customer ct ON v.Customer_ID=ct.Customer_ID");
@@ -626,10 +625,11 @@ namespace Dorvitec.Sms.Forms {
                 comm.Parameters[10].Value = txtCustomer.Text;
                 DataTable dt = da.ExecuteQueryDataTable(comm);
                 dataGridView1.DataSource = dt;
+                localeGridView();
                 int succeedCount = 0;
                 // Compute returns DBNull when no row matches. Its ToString is empty, so TryParse
                 // fails and the count stays 0.
-                object obj = dt.Compute("COUNT(Vip)", "Succeed='成功'");
+                object obj = dt.Compute("COUNT(Succeed)", "Succeed='成功'");
                 if (obj != null)
                     int.TryParse(obj.ToString(), out succeedCount);
                 int factCount = 0;

@@ -117,15 +117,20 @@ namespace Dorvitec.Sms.Forms {
                 // They are sent even when a picker is unchecked, so those columns can show a date
                 // that did not filter anything.
                 sbSql.AppendLine("SELECT a.Tel,a.Vip,a.VipName,ct.Customer_ID CustomerId,ct.Abbrev CustomerName,@BeginDate BeginDate,@EndDate EndDate,COUNT(a.Succeed) SendedCount");
-                // Each row's charged count is LEN/70+1 in integer division, so 70 characters count
-                // as 2 and 69 as 1. An empty or null message still counts as 1, because LEN of
-                // NULL gives NULL and SUM skips it.
-                sbSql.AppendLine(",SUM(LEN(CAST(a.MsgContent AS NVARCHAR(MAX)))/70+1) FactCount");
+                // Each row's charged count is (LEN-1)/70+1 in integer division, so 70 characters
+                // count as 1 and 71 as 2. An empty message still counts as 1; a null one adds
+                // nothing, because LEN of NULL gives NULL and SUM skips it.
+                sbSql.AppendLine(",SUM((LEN(CAST(a.MsgContent AS NVARCHAR(MAX)))-1)/70+1) FactCount");
                 sbSql.AppendLine("FROM Sms_Log a");
                 sbSql.AppendLine("LEFT JOIN CustomerVip v ON a.Vip=v.Vip");
                 sbSql.AppendLine("LEFT JOIN Customer ct ON v.Customer_ID=ct.Customer_ID");
                 sbSql.AppendLine("WHERE a.Succeed=1");
-                sbSql.AppendLine("AND a.[Account] = @Account");
+                if (!this.cbNotFilterAccount.Checked) {
+                    sbSql.AppendLine("AND a.[Account] = @Account");
+                }
+                if (!string.IsNullOrEmpty(this.txtOperator.Text)) {
+                    sbSql.AppendLine("AND a.Operator LIKE '%'+@Operator+'%'");
+                }
                 if (!string.IsNullOrEmpty(this.txtVip.Text)) {
                     sbSql.AppendLine("AND a.Vip LIKE '%'+@Vip+'%'");
                 }
@@ -153,10 +158,10 @@ namespace Dorvitec.Sms.Forms {
                 cs = new Dorvitec.TIDataAccess.DataAccessStruct.CommandStruct();
                 cs.CommandText = sbSql.ToString();
                 cs.CommandType = CommandType.Text;
-                // All seven parameters are always attached, even when their filter clause is left
+                // All eight parameters are always attached, even when their filter clause is left
                 // out, so the query text and the parameter list never fall out of step. Filters
                 // left blank are never referenced, so their empty values do not narrow the result.
-                cs.Parameters = new IDataParameter[7];
+                cs.Parameters = new IDataParameter[8];
                 cs.Parameters[0] = da.AddParameter("@Vip", Dorvitec.TIDataAccess.DataAccessStruct.DataType.String);
                 cs.Parameters[0].Value = this.txtVip.Text;
                 cs.Parameters[1] = da.AddParameter("@VipName", Dorvitec.TIDataAccess.DataAccessStruct.DataType.String);
@@ -171,12 +176,15 @@ namespace Dorvitec.Sms.Forms {
                 cs.Parameters[5].Value = Settings.AccountSettings.SmsAccount;
                 cs.Parameters[6] = da.AddParameter("@CustomerId", Dorvitec.TIDataAccess.DataAccessStruct.DataType.String);
                 cs.Parameters[6].Value = this.txtCustomer.Text;
+                cs.Parameters[7] = da.AddParameter("@Operator", Dorvitec.TIDataAccess.DataAccessStruct.DataType.String);
+                cs.Parameters[7].Value = this.txtOperator.Text;
 
                 DataTable detailTable = da.ExecuteQueryDataTable(cs);
                 // The query result replaces the table InitGridView built. Its column names must
-                // keep matching the aliases in the SELECT, or the localized headers set earlier
-                // will not apply.
+                // keep matching the aliases in the SELECT, or localeGridView will not translate
+                // their headers.
                 this.dataGridView1.DataSource = detailTable;
+                localeGridView();
 
                 int totalSendCount = 0;
                 // Compute over an empty table returns DBNull. The totals then stay 0, so the

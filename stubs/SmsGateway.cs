@@ -27,7 +27,7 @@ namespace Dorvitec.Sms.Stubs {
             if (string.IsNullOrEmpty(content)) {
                 throw new ArgumentException("短信内容为空");
             }
-            File.WriteAllText(ledger, (Charged() + (content.Length / 70 + 1) * price).ToString(CultureInfo.InvariantCulture));
+            File.WriteAllText(ledger, (Charged() + ((content.Length - 1) / 70 + 1) * price).ToString(CultureInfo.InvariantCulture));
         }
 
         public UserInfo GetUserInfo() {

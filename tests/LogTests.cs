@@ -22,8 +22,8 @@ namespace Dorvitec.Sms.Tests {
             Insert("CustomerVip", "V003", "C01");
             Insert("DictSmsType", "生日");
             Insert("DictSmsType", "促销");
-            Log("1", "V001", "王芳", "生日", "张三", "2026-12-01 08:00:00", new string('短', 69), true, account);
-            Log("2", "V002", "李明", "促销", "李四", "2026-12-02 23:59:00", new string('短', 70), false, account);
+            Log("1", "V001", "王芳", "生日", "张三", "2026-12-01 08:00:00", new string('短', 70), true, account);
+            Log("2", "V002", "李明", "促销", "李四", "2026-12-02 23:59:00", new string('短', 71), false, account);
             Log("3", "V001", "王芳", null, "张三", "2026-12-03 00:00:00", "你好", null, account);
             Log("4", "V003", "赵六", "", "张三", "2026-11-30 23:59:59", "你好", true, account);
             Log("5", "V001", "王芳", "生日", "张三", "2026-12-02 10:00:00", "你好", true, "shop02");

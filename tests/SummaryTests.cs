@@ -59,6 +59,21 @@ namespace Dorvitec.Sms.Tests {
             Assert.Equal("共查询到4条信息,实际扣款7条(每条70字),当前短信价格为0.05,短信消费金额为0.35元.", Field<TextBox>(screen, "txtSummary").Text);
         }
 
+        [Fact]
+        public void AllAccountsBoxAndOperatorFilterDecideTheDetailRows() {
+            Insert("Sms_Log", "V002", "", null, "", "13800000002", "李四", "2026-12-06 10:00:00", "你好", true, "", "shop02");
+            Field<CheckBox>(screen, "cbNotFilterAccount").Checked = true;
+            Click(screen, "btnQuery");
+            Assert.Equal("13800000001:4,13800000002:2,13800000003:1", Counts());
+            Field<TextBox>(screen, "txtOperator").Text = "李";
+            Click(screen, "btnQuery");
+            Assert.Equal("13800000002:1", Counts());
+        }
+
+        private string Counts() {
+            return string.Join(",", Grid(screen, "dataGridView1").Rows.Cast<DataRow>().Select(r => r["Tel"] + ":" + r["SendedCount"]));
+        }
+
         [Theory]
         [InlineData(1, "49.975元,0.05元,5条,1000条")]
         [InlineData(3, "49.925元,0.05元,5条,998条")]
